@@ -2,7 +2,6 @@ using System;
 using System.Data.Common;
 using System.Reflection;
 using System.Windows.Forms;
-using Npgsql;
 using Xunit;
 
 namespace LordaRex.DataConnection
@@ -18,7 +17,7 @@ namespace LordaRex.DataConnection
     }
 
     // Closes the message box that the call shows and returns its text.
-    private static string ShownMessage(DataConnectionControl control, string serverName)
+    private static string ShownMessage(Action action)
     {
       string text = null;
       Timer timer = new Timer();
@@ -30,26 +29,22 @@ namespace LordaRex.DataConnection
         box.Close();
       };
       timer.Start();
-      control.TestConnectionString(serverName);
+      action();
       return text;
     }
 
-    private static string TestPostgreSql(string connectionString)
+    private static string RunExample(string connectionString)
     {
-      NpgsqlConnectionStringBuilder builder = new NpgsqlConnectionStringBuilder();
-      PostgreSqlConnectionControl control = new PostgreSqlConnectionControl();
-      control.Builder = builder;
-      control.ConnectionString = connectionString;
-      return ShownMessage(control, builder.Host);
+      return ShownMessage(() => Program.Main(new[] { connectionString }));
     }
 
     [Fact]
     public void TestConnectionStringShowsTheOutcome()
     {
-      Assert.StartsWith("This connection cannot be tested because no server name", TestPostgreSql("Username=postgres"));
-      Assert.Equal("Test connection succeeded.", TestPostgreSql("Host=localhost;Username=postgres;Password=postgres"));
-      Assert.Contains("password authentication failed", TestPostgreSql("Host=localhost;Username=postgres;Password=wrong"));
-      Assert.NotEqual("Test connection succeeded.", ShownMessage(new DataConnectionControl(), "localhost"));
+      Assert.StartsWith("This connection cannot be tested because no server name", RunExample("Username=postgres"));
+      Assert.Equal("Test connection succeeded.", RunExample("Host=localhost;Username=postgres;Password=postgres"));
+      Assert.Contains("password authentication failed", RunExample("Host=localhost;Username=postgres;Password=wrong"));
+      Assert.NotEqual("Test connection succeeded.", ShownMessage(() => new DataConnectionControl().TestConnectionString("localhost")));
     }
 
     [Fact]
